@@ -1,0 +1,25 @@
+using System;
+
+namespace MiriTec
+{
+    [Serializable]
+    /// <summary>
+    /// Defines presets for acoustic extenstions
+    /// </summary>
+    public struct AtmosPreset
+    {
+        public bool atmosEnabled;
+        public int Humidity;
+        public int Temperature;
+        public int CorrectionFactor;
+        public int[] atmosDistances;
+        public AtmosPreset()
+        {
+            Humidity = 40;
+            Temperature = 20;
+            CorrectionFactor = 50;             
+            atmosEnabled = false;
+            atmosDistances = null;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace MiriTec
+{
+    /// <summary>
+    /// FilterItem Control view
+    /// </summary>
+    public partial class FilterItemView : UserControl
+    {
+        public FilterItemView()
+        {
+            InitializeComponent();
+        }
+    }
+}
