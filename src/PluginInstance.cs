@@ -9,6 +9,7 @@ using S4.Plugin.Persistence;
 using S4.Plugin.LineArraySuspension_v02;
 using S4.Plugin.SecondaryProperties;
 using MiriTec;
+using MiriTec.classes;
 
 namespace myGll
 {

@@ -1,5 +1,4 @@
 using System;
-using S4.Plugin.Interfaces;
 using S4.Plugin.Units;
 using S4.Plugin.VirtualDSP.OutputFilters;
 using S4.Plugin.Persistence;

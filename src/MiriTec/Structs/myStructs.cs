@@ -59,7 +59,8 @@ namespace MiriTec
                 atmosEnabled = false,
                 Humidity = 40,
                 Temperature = 20,
-                CorrectionFactor = 50
+                CorrectionFactor = 50,
+                atmosDistances = Enumerable.Range(1, 32).Select(i => i * 10).ToArray()
             };
         }
         public static BumperStruct getDefaultBumperPresetByType(BumperType bumperType, ArrayType arrayType)

@@ -12,5 +12,10 @@ namespace MiriTec
         {
             InitializeComponent();
         }
+
+        private void cmbList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ((FilterItemViewModel)DataContext).ComboBox_SelectionChanged(sender, e);
+        }
     }
 }

@@ -6,14 +6,14 @@ namespace MiriTec
     /// <summary>
     /// Defines presets for acoustic extenstions
     /// </summary>
-    public struct AtmosPreset
+    public struct AtmosStruct
     {
         public bool atmosEnabled;
         public int Humidity;
         public int Temperature;
         public int CorrectionFactor;
         public int[] atmosDistances;
-        public AtmosPreset()
+        public AtmosStruct()
         {
             Humidity = 40;
             Temperature = 20;
