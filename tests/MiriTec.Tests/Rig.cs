@@ -11,22 +11,9 @@ namespace MiriTec.Tests
         public static ArrayStruct Preset(BumperType bumper, int pin1, int pin2, params string[] cabinets)
         {
             CDBAccess db = new CDBAccess();
-            DeviceStruct[] devices = cabinets.Select(name =>
-            {
-                string[] v = db.getDeviceRecord(name).Split(';');
-                DeviceSerie serie = (DeviceSerie)int.Parse(v[0]);
-                return new DeviceStruct
-                {
-                    cabinetName = name,
-                    deviceSerie = serie,
-                    hasAtmos = v[3] == "1",
-                    isArray = v[13] == "1",
-                    hasNU = v[14] == "1",
-                    hasThrow = v[15] == "1",
-                    selectedThrow = 1,
-                    filters = PresetOperations.getDefaultFilters(serie)
-                };
-            }).ToArray();
+            DeviceStruct[] devices = cabinets.Select(name => new CDevice(db.getDeviceRecord(name)).getDeviceStruct()).ToArray();
+            for (int i = 0; i < devices.Length; i++)
+                devices[i].selectedThrow = 1;
             BumperStruct bumperStruct = PresetOperations.getDefaultBumperPresetByType(bumper, ArrayType.ARRAY_TYPE_LARA);
             bumperStruct.pinpoint = true;
             bumperStruct.SelectedPins = new[] { pin1, pin2 };

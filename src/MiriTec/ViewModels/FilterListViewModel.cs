@@ -79,9 +79,7 @@ namespace MiriTec
             WeightP1 = array.WeightP1;
             WeightP2 = array.WeightP2;
             Viable = array.Viable;
-            Atmos = null;
-            if (array.HasAtmos())
-                createAtmos();
+            Atmos = array.HasAtmos() ? createAtmos() : null;
         }
 
         /// <summary>
@@ -136,7 +134,7 @@ namespace MiriTec
         /// <summary>
         /// The atmos panel (WPF-typed, so created only for an array with atmos)
         /// </summary>
-        private void createAtmos()
+        private ViewModelBase createAtmos()
         {
             AtmosStruct atmosStruct = array.AtmosPreset;
             AtmosEnvironmentViewModel atmos = new AtmosEnvironmentViewModel(array.Devices)
@@ -152,7 +150,7 @@ namespace MiriTec
             };
             atmos.updateBoxes();
             atmos.PropertyChanged += atmosChanged;
-            Atmos = atmos;
+            return atmos;
         }
 
         private void atmosChanged(object sender, PropertyChangedEventArgs e)
