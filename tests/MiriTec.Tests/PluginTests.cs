@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using MiriTec.classes;
 using myGll;
 using S4.Plugin;
@@ -66,6 +68,12 @@ namespace MiriTec.Tests
             Assert.Equal(preset.atmosStruct.atmosDistances, back.atmosStruct.atmosDistances);
             Assert.Equal(new[] { 1, 8 }, back.bumperStruct.SelectedPins);
             Assert.Equal(BumperType.AX_EV30, back.bumperStruct.bumperType);
+
+            MemoryStream other = new MemoryStream();
+            new BinaryFormatter().Serialize(other, new Version(1, 2));
+            other.Position = 0;
+            Assert.Throws<SerializationException>(() => opened.Load(other));
+            Assert.Equal(2, notified);
         }
     }
 }

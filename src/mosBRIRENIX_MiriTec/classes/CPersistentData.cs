@@ -1,5 +1,8 @@
+using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using S4.Plugin.Persistence;
 
@@ -38,7 +41,25 @@ namespace MiriTec.classes
 
         public void Load(Stream stream)
         {
-            savePreset((ArrayStruct)new BinaryFormatter().Deserialize(stream));
+            savePreset((ArrayStruct)new BinaryFormatter { Binder = new PresetBinder() }.Deserialize(stream));
+        }
+
+        /// <summary>
+        /// Lets a project's stream make only the preset's own types
+        /// </summary>
+        private class PresetBinder : SerializationBinder
+        {
+            private static readonly Type[] presetTypes =
+            {
+                typeof(ArrayStruct), typeof(DeviceStruct), typeof(BumperStruct), typeof(AtmosStruct), typeof(FilterStruct),
+                typeof(ArrayType), typeof(DeviceSerie), typeof(BumperType), typeof(FilterType)
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                return presetTypes.FirstOrDefault(t => t.FullName == typeName)
+                    ?? throw new SerializationException("Not part of a preset: " + typeName);
+            }
         }
     }
 }
