@@ -9,10 +9,8 @@ using S4.Plugin.Units;
 using S4.Plugin.VirtualDSP.OutputFilters;
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using System.Numerics;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -36,7 +34,6 @@ namespace MiriTec
         private CDBAccess dbAccess;
 
 
-        private int counter;
         public CChangeOutputsOperation changeOutputsOperation { get; set; }
 
         public ApiController(ISystemDefinitionFilterData _systemDefinitionFilterData,
@@ -89,27 +86,23 @@ namespace MiriTec
             String[] rows = dbAccess.getTableRows("Devices"); 
             var elementos = lineArrayMechanics.Elements.ToList();
             DeviceStruct[] deviceStruct = new DeviceStruct[lineArrayMechanics.Elements.Count() - 1];
-            int len = 0;
-            if (persistentData.arrayPreset.devices != null)
-                len = persistentData.arrayPreset.devices.Length;
-            int count = lineArrayMechanics.Elements.Count();
-            ushort kk = 0;
+            ushort deviceIndex = 0;
             for (int i = 1; i < lineArrayMechanics.Elements.Count(); i++)
             {
 
-                deviceStruct[kk].cabinetName = elementos[i].Label;
+                deviceStruct[deviceIndex].cabinetName = elementos[i].Label;
 
-                int currentIndex = Array.FindIndex(rows, element => element.Contains(deviceStruct[kk].cabinetName));
+                int currentIndex = Array.FindIndex(rows, element => element.Contains(deviceStruct[deviceIndex].cabinetName));
                 if (currentIndex > -1)
                 {
-                    deviceStruct[kk].deviceSerie = (DeviceSerie)Enum.Parse(typeof(DeviceSerie), rows[currentIndex].Split(';')[0]);
-                    deviceStruct[kk].hasAtmos = rows[currentIndex].Split(';')[3] == "1" ? true : false;
-                    deviceStruct[kk].isArray = rows[currentIndex].Split(';')[13] == "1" ? true : false;
-                    deviceStruct[kk].hasNU = rows[currentIndex].Split(';')[14] == "1" ? true : false;
-                    deviceStruct[kk].hasThrow = rows[currentIndex].Split(';')[15] == "1" ? true : false;
-                    deviceStruct[kk].angle = RadiansToDegreesConverter.ToDegrees((float)elementos[i - 1].AngleToNextElement.Value);
+                    deviceStruct[deviceIndex].deviceSerie = (DeviceSerie)Enum.Parse(typeof(DeviceSerie), rows[currentIndex].Split(';')[0]);
+                    deviceStruct[deviceIndex].hasAtmos = rows[currentIndex].Split(';')[3] == "1";
+                    deviceStruct[deviceIndex].isArray = rows[currentIndex].Split(';')[13] == "1";
+                    deviceStruct[deviceIndex].hasNU = rows[currentIndex].Split(';')[14] == "1";
+                    deviceStruct[deviceIndex].hasThrow = rows[currentIndex].Split(';')[15] == "1";
+                    deviceStruct[deviceIndex].angle = RadiansToDegreesConverter.ToDegrees((float)elementos[i - 1].AngleToNextElement.Value);
                 }
-                kk++;
+                deviceIndex++;
 
              }
             bool changedForm = true;
@@ -254,8 +247,8 @@ namespace MiriTec
             var elementos = lineArrayMechanics.Elements.ToList();
             var recordToEdit = dbAccess.getBumperRecord(elementos[0].Label);
             var parts = recordToEdit.Split(';');
-            bumperStruct.bumperType = (BumperType)(ushort)int.Parse(parts[0]);
-            bumperStruct.ArrayType = (ArrayType)(ushort)int.Parse(parts[4]);
+            bumperStruct.bumperType = (BumperType)int.Parse(parts[0]);
+            bumperStruct.ArrayType = (ArrayType)int.Parse(parts[4]);
             bumperStruct.name = elementos[0].Label;
 
             var orientation = positionOrientation.Orientation;
@@ -269,8 +262,8 @@ namespace MiriTec
             Pinpoint[] pins = lineArraySuspension_V02.SelectedPinpoints.ToArray();
             bumperStruct.SelectedPins = (pins.Count() < 2) ? new int[] { 1,-1 } : new int[] { pins[0].Id, pins[1].Id };
             bumperStruct.numPins = int.Parse(parts[2]);
-            bumperStruct.reverse = parts[3] == "1" ? true : false;
-            bumperStruct.pinpoint = parts[5] == "1" ? true : false; 
+            bumperStruct.reverse = parts[3] == "1";
+            bumperStruct.pinpoint = parts[5] == "1"; 
 
 
             preset.bumperStruct = bumperStruct;
@@ -288,8 +281,6 @@ namespace MiriTec
         /// </summary>
         private void LoadPresetConfiguration()
         {
-            ArrayStruct preset = persistentData.arrayPreset;
-
             LoadDevicesStruct();
 
             LoadFilterStruct(false);
@@ -483,7 +474,7 @@ namespace MiriTec
         public void elementChanged()
         {
             int elevationsBefore = persistentData.arrayPreset.devices.Length;
-            DeviceSerie[] devSeries = persistentData.arrayPreset.devices.Select(d => d.deviceSerie).Distinct().ToArray(); ;
+            DeviceSerie[] devSeries = persistentData.arrayPreset.devices.Select(d => d.deviceSerie).Distinct().ToArray();
 
             bool hasNumUnits = false;
 
@@ -495,7 +486,7 @@ namespace MiriTec
             });
 
             int elevationCount = persistentData.arrayPreset.devices.Length;
-            DeviceSerie[] newDevSeries = persistentData.arrayPreset.devices.Select(d => d.deviceSerie).Distinct().ToArray(); ;
+            DeviceSerie[] newDevSeries = persistentData.arrayPreset.devices.Select(d => d.deviceSerie).Distinct().ToArray();
 
             if (persistentData.arrayPreset.globalFilters != null)
                 hasNumUnits = persistentData.arrayPreset.globalFilters.Any(x => x.filterType == FilterType.NUMBER_OF_UNITS);
