@@ -1,11 +1,5 @@
 using System;
-using S4.Plugin.Units;
-using S4.Plugin.VirtualDSP.OutputFilters;
-using S4.Plugin.Persistence;
 using System.Numerics;
-using S4.Plugin.VDSP.ChangeOutCountOp;
-using MiriTec.classes;
-using S4.Plugin.TransferFunction;
 
 
 namespace MiriTec
@@ -54,10 +48,6 @@ namespace MiriTec
             double B0, B1, B2, A0, A1, A2;
             int fs = 96000;
             double V0;
-            // for debugging
-            EQType peqId = this.peqId;
-            double freq = this.freq;
-            double gainDB = this.gainDB;
             double Q = this.Q;
 
             V0 = Math.Pow(10, (gainDB / 40));
@@ -292,10 +282,10 @@ namespace MiriTec
 
             for (int n = 0; n < tf_in.Length; n++)
             {
-                a1 = Complex.Add((Complex)(this.B_A[0]), Complex.Multiply((Complex)(this.B_A[1]), f_data.z_m1[n]));
-                a1 = Complex.Add(a1, Complex.Multiply((Complex)(this.B_A[2]), f_data.z_m2[n]));
-                a2 = Complex.Add((Complex)(this.B_A[3]), Complex.Multiply((Complex)(this.B_A[4]), f_data.z_m1[n]));
-                a2 = Complex.Add(a2, Complex.Multiply((Complex)(this.B_A[5]), f_data.z_m2[n]));
+                a1 = Complex.Add(this.B_A[0], Complex.Multiply(this.B_A[1], f_data.z_m1[n]));
+                a1 = Complex.Add(a1, Complex.Multiply(this.B_A[2], f_data.z_m2[n]));
+                a2 = Complex.Add(this.B_A[3], Complex.Multiply(this.B_A[4], f_data.z_m1[n]));
+                a2 = Complex.Add(a2, Complex.Multiply(this.B_A[5], f_data.z_m2[n]));
                 tf_in[n] = Complex.Multiply(tf_in[n], Complex.Divide(a1, a2));
             }
             return tf_in;

@@ -141,11 +141,9 @@ namespace MiriTec
         {
             var _arrayPreset = new ArrayStruct();
             _arrayPreset.arrayType = ArrayType;
-            _arrayPreset.devices = new DeviceStruct[Devices.Count()];
             _arrayPreset.devices = Devices.Select(d => d.getDeviceStruct()).ToArray();
             _arrayPreset.hasAtmos = HasAtmos();
             _arrayPreset.bumperStruct = Bumper.GetBumperStruct();
-            _arrayPreset.atmosStruct = new AtmosStruct();
             _arrayPreset.atmosStruct = AtmosPreset;
             _arrayPreset.globalFilters = globalFilters;
             _arrayPreset.subFilters = subFilters;
@@ -288,9 +286,9 @@ namespace MiriTec
             angle = RadiansToDegreesConverter.ToRadians(angle);
             angle = angle * -1;
             float dist = (float)System.Math.Sqrt(System.Math.Pow(x_prev, 2) + System.Math.Pow(y_prev, 2));
-            double angleDist = System.Math.Atan((double)System.Math.Abs(y_prev / x_prev)) + angle;
-            float x = (float)((float)dist * System.Math.Cos(angleDist));
-            float y = (float)((float)dist * System.Math.Sin(angleDist)) * -1;
+            double angleDist = System.Math.Atan(System.Math.Abs(y_prev / x_prev)) + angle;
+            float x = (float)(dist * System.Math.Cos(angleDist));
+            float y = (float)(dist * System.Math.Sin(angleDist)) * -1;
 
             return new float[] { x, y };
 
@@ -314,9 +312,9 @@ namespace MiriTec
             angle = RadiansToDegreesConverter.ToRadians(angle);
             angle = angle * -1;
             float dist = (float)System.Math.Sqrt(System.Math.Pow(x_prev, 2) + System.Math.Pow(y_prev, 2));
-            double angleDist = System.Math.Atan((double)System.Math.Abs(y_prev / x_prev)) + angle;
-            float x = (float)((float)dist * System.Math.Cos(angleDist));
-            float y = (float)((float)dist * System.Math.Sin(angleDist)) * -1;
+            double angleDist = System.Math.Atan(System.Math.Abs(y_prev / x_prev)) + angle;
+            float x = (float)(dist * System.Math.Cos(angleDist));
+            float y = (float)(dist * System.Math.Sin(angleDist)) * -1;
 
             return new float[] { x, y };
 

@@ -78,7 +78,6 @@ namespace MiriTec
             Name = bumperPreset.name;
             NumPins = (UInt16)bumperPreset.numPins;
             Reverse = bumperPreset.reverse;
-            Type = bumperPreset.bumperType;
             arrayType = bumperPreset.ArrayType;
             SelectedPins = bumperPreset.SelectedPins;
             pinpoint = bumperPreset.pinpoint;

@@ -2,7 +2,6 @@ using MiriTec.classes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Markup;
 
 namespace MiriTec
 {
@@ -47,7 +46,7 @@ namespace MiriTec
             FilterStruct[] fcts = new FilterStruct[typelist.Count];
             for (int i = 0; i < typelist.Count; i++)
             {
-                fcts[i].filterType = (FilterType)(int.Parse(typelist[i]));
+                fcts[i].filterType = (FilterType)int.Parse(typelist[i]);
                 fcts[i].selectedOption = 0;
             }
             return fcts;
@@ -70,7 +69,7 @@ namespace MiriTec
             string bumperRecord = mDB.getBumperRecord(bumperType);
             string[] v = bumperRecord.Split(';');           // BumperType.AX_LARA_P1;EVENT_2_3_4_Rigs_Bumper;16;1;LARA.png;0
             bumpStruct.name = v[1];
-            bumpStruct.bumperType = (BumperType)((ushort)int.Parse(v[0]));
+            bumpStruct.bumperType = (BumperType)int.Parse(v[0]);
             bumpStruct.numPins = int.Parse(v[2]);
             bumpStruct.reverse = (int.Parse(v[3].Substring(0, 1)) != 0);
             bumpStruct.ArrayType = arrayType;
