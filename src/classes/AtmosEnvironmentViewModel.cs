@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using MiriTec;
-using MiriTec.classes;
-using S4.Plugin.LineArrayMechanics;
 
 namespace MiriTec
 {
@@ -15,11 +12,8 @@ namespace MiriTec
         private const string HUMLabel = "Humidity";
         private const string CORLabel = "Correction Factor";
 
-        private int _Temp;
-        private int _Humidity;
         public string _temperatureItemSelected;
         public string _correctionFactorItemSelected;
-        private List<ElementViewModel> elementList;
         #region ObservableHeaders
         public string LabelEnable { get; set; }
         public string LabelTemp { get; set; }
@@ -43,8 +37,6 @@ namespace MiriTec
         public bool isVisible { get; set; }
 
         public ObservableCollection<ElementViewModel> Elements { get; } = new ObservableCollection<ElementViewModel>();
-
-        readonly ILineArrayMechanics _LineArrayMechanics;
 
         List<CDevice> devices;
 
@@ -123,7 +115,6 @@ namespace MiriTec
         public void updateBoxes()
         {
             Elements.Clear();
-            int index = 0;
             foreach (var d in devices)
             {
                 var element = new ElementViewModel(d.cabinetName);
@@ -133,8 +124,6 @@ namespace MiriTec
 
                 element.PropertyChanged += optionChanged;
                 Elements.Add(element);
-
-                index++;
             }
         }
 
