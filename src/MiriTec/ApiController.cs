@@ -241,7 +241,6 @@ namespace MiriTec
         /// </summary>
         private void LoadBumperStruct()
         {
-            CDBAccess dbAccess = new CDBAccess();
             ArrayStruct preset = persistentData.arrayPreset;
             BumperStruct bumperStruct = new BumperStruct();
             var elementos = lineArrayMechanics.Elements.ToList();
